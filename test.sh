@@ -1,6 +1,6 @@
 #!/bin/bash
 # Builds, starts the site, posts Paytm responses to the page and checks the database and the log.
-cd "$(dirname "$0")" && dotnet build -nologo -v q >/dev/null && ./start.sh || exit 1
+cd "$(dirname "$0")" && dotnet build -nologo -v q && ./start.sh || exit 1
 trap 'nginx -p "$PWD/" -c nginx.conf -s stop 2>/dev/null; kill $(cat src/logs/fastcgi.pid)' EXIT
 K=0123456789abcdef R=$(date +%s%N) P=0 F=0
 q() { mariadb -N pg -e "$1"; }

@@ -35,7 +35,7 @@ ok fields-log "$(logs "Error response: .*ORDERID=${R}5")" 2
 
 T=src/bin/GetRequestQuery
 echo 'class T { static void Main(string[] a) { System.Console.Write(new PaymentGateway_ResponsePaytm().GetRequestQuery(a[0])); } }' > $T.cs
-mcs -r:$T/../PaymentGateway.dll -r:System.Web -out:$T.exe $T.cs && cp src/Web.config $T.exe.config
+mcs -r:src/bin/PaymentGateway.dll -r:System.Web -out:$T.exe $T.cs && cp src/Web.config $T.exe.config
 ok request-query "$(mono $T.exe ${R}2)" "a|b|c|d|e|AC2|g|h|i|$K"
 ok request-query-unknown "$(mono $T.exe ${R}4)" ""
 echo "$P passed, $F failed"

@@ -15,12 +15,13 @@ namespace FT.iNetNet
 
         public static void WriteLog(string strPage, string strMethod, string strMessage, string strCategory)
         {
+            DateTime dtmNow = DateTime.Now;
             string strFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["LogPath"]);
             lock (objLock)
             {
                 Directory.CreateDirectory(strFolder);
-                File.AppendAllText(Path.Combine(strFolder, strCategory + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log"),
-                    DateTime.Now.ToString("HH:mm:ss.fff") + " " + strPage + " " + strMethod + ": " + strMessage + Environment.NewLine);
+                File.AppendAllText(Path.Combine(strFolder, strCategory + "_" + dtmNow.ToString("yyyyMMdd") + ".log"),
+                    dtmNow.ToString("HH:mm:ss.fff") + " " + strPage + " " + strMethod + ": " + strMessage + Environment.NewLine);
             }
         }
     }
